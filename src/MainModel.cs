@@ -62,13 +62,12 @@ namespace RobotDiskRecovery
             }
             private set
             {
-                // Guarded because UpdateInfo sets this property, and an unconditional rebuild
-                // would recurse.
+                // Set only by UpdateInfo, which is already rebuilding Infos; rebuilding again here
+                // would list the backup details twice.
                 if (_AppTooOld != value)
                 {
                     _AppTooOld = value;
                     firePropChanged("AppTooOld");
-                    UpdateInfo();
                 }
             }
         }

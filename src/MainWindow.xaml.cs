@@ -10,9 +10,38 @@ using Microsoft.Win32;
 using System.Windows.Media.Animation;
 using System.Windows.Controls;
 using System.Windows;
+using RobotDiskRecovery.ViewModels;
 
 namespace RobotDiskRecovery
 {
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+            var vm = (MainVM)DataContext;
+            // Saves the settings and aborts a run.
+            Closing += (sender, e) => vm.MainWindowClosing = true;
+            vm.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "ShowSettings" && vm.ShowSettings)
+                {
+                    new SettingsWindow { Owner = this, DataContext = vm }.ShowDialog();
+                }
+            };
+            ContentRendered += (sender, e) =>
+            {
+                if (Properties.Settings.Default.Warn)
+                {
+                    new Splash { Owner = this }.ShowDialog();
+                }
+            };
+        }
+    }
+
     /// <summary>
     /// Turns the process command line into name/value pairs once, on first use.
     /// </summary>

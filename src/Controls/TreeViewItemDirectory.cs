@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using RobotDiskRecovery.Controls.DirectoryBrowser;
+using static RobotDiskRecovery.Controls.DirectoryBrowser;
 using System.Windows.Input;
 using System.Windows;
 using System.Collections.Generic;
@@ -176,6 +176,7 @@ namespace RobotDiskRecovery.Controls
             set
             {
                 _selected = value;
+                firePropChanged("IsSelected");
                 if (_parentBrowser != null)
                 {
                     if (value == true)
@@ -207,6 +208,7 @@ namespace RobotDiskRecovery.Controls
                     if (value != _isExpanded)
                     {
                         this._isExpanded = value;
+                        firePropChanged("IsExpanded");
                     }
                     // Folders are read only on the first expansion, when the dummy is still in
                     // place.

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Input;
-using RobotDiskRecovery.Controls.DirectoryBrowser;
+using static RobotDiskRecovery.Controls.DirectoryBrowser;
 using DRAVEVIO.Robotics.RIM;
 using System.Windows.Threading;
 using System.IO;
