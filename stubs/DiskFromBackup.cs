@@ -62,16 +62,11 @@ namespace DRAVEVIO.Robotics.RIM.DiskAccess
             try
             {
                 var nav = new XPathDocument(Path.Combine(backupDir, "system.xml")).CreateNavigator();
-                var products = new List<string>();
-                foreach (XPathNavigator media in nav.Select("//UsedMedia/Media/@path"))
-                {
-                    products.Add(media.Value.Split('\\', '/').Last());
-                }
-
                 var found = new Dictionary<string, string>();
                 var missing = new List<string>();
-                foreach (string product in products)
+                foreach (XPathNavigator media in nav.Select("//UsedMedia/Media/@path"))
                 {
+                    string product = media.Value.Split('\\', '/').Last();
                     string dir = Find(product, productDirs);
                     if (dir == null)
                         missing.Add(product);
