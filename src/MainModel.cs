@@ -239,11 +239,15 @@ namespace RobotDiskRecovery
             {
                 string backupDir = CommandLineParser.Args["Backup"];
                 // Auto-start happens only when the backup has system.xml, a BACKINFO folder and
-                // BACKINFO\rw6system.xml.
+                // BACKINFO\rw6system.xml, and, as for the Write disk button, is no newer than this
+                // tool.
                 if(File.Exists(backupDir + @"\system.xml") && Directory.Exists(backupDir + @"\BACKINFO") && File.Exists(backupDir + @"\BACKINFO\rw6system.xml"))
                 {
                     BackupDir = backupDir;
-                    StartWriteDisk();
+                    if (!AppTooOld)
+                    {
+                        StartWriteDisk();
+                    }
                 }
                 
             }
@@ -427,17 +431,23 @@ namespace RobotDiskRecovery
         /// </summary>
         void IStatusUpdate.SetStatus(StateT state, Status status, string additional)
         {
+            bool aborted = false;
             _uiDispatcher.Invoke(new Action(() =>
                 {
                     // Asks once, on the first WRITING_DISK status, before anything is overwritten;
-                    // answering No aborts.
+                    // answering No aborts, and the status is then not shown as writing.
                     if (IsWriting == false && status == Status.WRITING_DISK &&
                         MessageBox.Show(Application.Current.MainWindow, Resources.STR_CONFIRM_OVERWRITE, "Confirm!",
                                         MessageBoxButton.YesNo) == MessageBoxResult.No)
                     {
                         Abort();
+                        aborted = true;
                     }
                 }));
+            if (aborted)
+            {
+                return;
+            }
             string statusName = status.ToString();
             // Localised by the status name; with no resource and no extra text the result is blank
             // and the raw name is used.

@@ -57,7 +57,7 @@ namespace RobotDiskRecovery
 
             // Matches "-name value" where value may be quoted, bare (not starting with '-' or a
             // quote) or empty; group 6 holds the rest to parse next.
-            Regex rx = new Regex(@"[-](\S*)\s+((\""([^""]+)\"")|([^""-]\S*)|)(.*)");
+            Regex rx = new Regex(@"[-](\S*)\s*((\""([^""]+)\"")|([^""-]\S*)|)(.*)");
 
             Match m;
 

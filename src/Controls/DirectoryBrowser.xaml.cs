@@ -68,6 +68,13 @@ namespace RobotDiskRecovery.Controls
 
             if (e.Property == DirectoryBrowser.DirectoryExtensionProperty)
             {
+                // Groups left by a previous extension are removed, so they are not shown twice.
+                foreach (var old in RootItems.Where(it => it._staticExpand).ToList())
+                    RootItems.Remove(old);
+            }
+
+            if (e.Property == DirectoryBrowser.DirectoryExtensionProperty && DirectoryExtension != null)
+            {
                 // Each key becomes a top-level group, expanded and fixed, whose children are
                 // copied from the list at this moment. Later changes to that list are not picked
                 // up here. The tree sorts by Name, so inserting at index 0 does not decide the

@@ -46,6 +46,8 @@ namespace RobotDiskRecovery.Controls
 		void refill()
 		{
 			DisplayInfo.Clear();
+			if (this.ItemsSource == null)
+				return;
 			foreach (var ie in this.ItemsSource)
 			{
 				var di = new InfoElement();
@@ -63,8 +65,12 @@ namespace RobotDiskRecovery.Controls
 			// in the collection appear at once.
 			if (e.Property.ToString() == "ItemsSource")
 			{
+				var old = e.OldValue as ObservableCollection<Tuple<string, IEnumerable<string>>>;
+				if (old != null)
+					old.CollectionChanged -= DisplayInfo_CollectionChanged;
 				this.refill();
-				this.ItemsSource.CollectionChanged += new NotifyCollectionChangedEventHandler(DisplayInfo_CollectionChanged);
+				if (this.ItemsSource != null)
+					this.ItemsSource.CollectionChanged += new NotifyCollectionChangedEventHandler(DisplayInfo_CollectionChanged);
 			}
 		}
 		public InfoList()

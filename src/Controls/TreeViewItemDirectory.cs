@@ -215,9 +215,11 @@ namespace RobotDiskRecovery.Controls
                     if (_isExpanded && Children[0]._isDummy)
                     {
                         Mouse.OverrideCursor = Cursors.Wait;
-                        Children.Clear();
                         var dirs = Directory.EnumerateDirectories(_Path);
-                        dirs = dirs.OrderBy(name => name);
+                        dirs = dirs.OrderBy(name => name).ToList();
+                        // Cleared only once the folder is listed, so one that can't be listed keeps
+                        // the dummy and is read again on the next expansion.
+                        Children.Clear();
                         foreach (var dir in dirs)
                         {
                             try
@@ -233,7 +235,9 @@ namespace RobotDiskRecovery.Controls
                     }
                 }
                 catch (Exception)
-                { }
+                {
+                    Mouse.OverrideCursor = null;
+                }
             }
         }
 

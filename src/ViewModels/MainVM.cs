@@ -234,8 +234,8 @@ namespace RobotDiskRecovery.ViewModels
                     break;
             }
 
-            // Raised on the thread that fired the model event, which may be a timer or disk
-            // service thread.
+            // Raised on the UI thread: the model's firePropChanged hands every change to the
+            // dispatcher of the thread that created it, even one made on a disk service thread.
             if(CanExecuteChanged != null)
             {
                 CanExecuteChanged(this, new EventArgs());
