@@ -290,7 +290,6 @@ namespace RobotDiskRecovery
                         }
                     }
 
-                    XmlDocument system = new XmlDocument();
                     XPathDocument xpathDoc = new XPathDocument(BackupDir + @"\system.xml");
                     XPathNavigator nav = xpathDoc.CreateNavigator();
                     // Entries with the same element name are merged into one Infos row holding a
@@ -319,7 +318,7 @@ namespace RobotDiskRecovery
                                 // descr attribute is used.
                                 if (!nodeNav.IsEmptyElement && !string.IsNullOrWhiteSpace(nodeNav.InnerXml))
                                 {
-                                    (tuple.Item2 as List<string>).Add(nodeNav.Value.ToString());
+                                    (tuple.Item2 as List<string>).Add(nodeNav.Value);
                                 }
                                 else if (nodeNav.MoveToFirstAttribute())
                                 {
@@ -342,7 +341,7 @@ namespace RobotDiskRecovery
                                                     appTooOld = true;
                                                 }
                                             }
-                                            (tuple.Item2 as List<string>).Add(nodeNav.Value.ToString());
+                                            (tuple.Item2 as List<string>).Add(nodeNav.Value);
                                             break;
                                         }
                                     }

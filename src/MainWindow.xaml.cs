@@ -51,8 +51,6 @@ namespace RobotDiskRecovery
 
         static CommandLineParser()
         {
-            var args = System.Environment.GetCommandLineArgs();
-
             string str = System.Environment.CommandLine;
 
             // Matches "-name value" where value may be quoted, bare (not starting with '-' or a

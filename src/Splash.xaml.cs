@@ -38,7 +38,7 @@ namespace RobotDiskRecovery
         {
             get
             {
-                return this as System.Windows.Input.ICommand;
+                return this;
             }
         }
 

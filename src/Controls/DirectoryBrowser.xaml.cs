@@ -99,7 +99,7 @@ namespace RobotDiskRecovery.Controls
                 {
                     // Only the root named literally "Local drives" is browsed. If it is missing,
                     // First throws and the exception is swallowed, so the request does nothing.
-                    pc = RootItems.First(delegate(TreeViewItemDirectory it) { return (it.Name == "Local drives"); }) as TreeViewItemDirectory;
+                    pc = RootItems.First(delegate(TreeViewItemDirectory it) { return (it.Name == "Local drives"); });
                     if (pc != null)
                         pc.BrowseTo("",BrowseToPath);
                 }
@@ -117,8 +117,7 @@ namespace RobotDiskRecovery.Controls
         /// </summary>
         public string GetWeight(String path)
         {
-            var de = DirectoryExtension;
-            if (de != null && DirectoryExtension.isEmphazised(path))
+            if (DirectoryExtension != null && DirectoryExtension.isEmphazised(path))
                 return "Bold";
             return "Normal";
         }

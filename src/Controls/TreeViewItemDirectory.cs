@@ -55,7 +55,7 @@ namespace RobotDiskRecovery.Controls
                     {
                         // Enumerating probes access; folders that throw, e.g. when access is
                         // denied, are left out.
-                        var it2 = Directory.EnumerateDirectories(it);
+                        Directory.EnumerateDirectories(it);
                         bool found = false;
                         foreach (var exist in Children)
                         {
@@ -224,7 +224,7 @@ namespace RobotDiskRecovery.Controls
                         {
                             try
                             {
-                                IEnumerable<string> tmp = Directory.EnumerateDirectories(dir);
+                                Directory.EnumerateDirectories(dir);
                                 Children.Add(new TreeViewItemDirectory(Path.GetFileName(dir), dir, _parentBrowser, _level + 1));
                             }
                             catch (Exception)
