@@ -186,13 +186,13 @@ namespace RobotDiskRecovery.ViewModels
                     ProgressVisibilty = _mainModel.IsWriting? "Visible" : "Collapsed";
                     if (_mainModel.IsWriting)
                     {
-                        // Due time 0 makes the first sample immediate; (-1, -1) disables the
-                        // timer.
+                        // Due time 0 makes the first sample immediate; Timeout.Infinite disables
+                        // the timer.
                         _progressTimer.Change(0, 200);
                     }
                     else
                     {
-                        _progressTimer.Change(-1, -1);
+                        _progressTimer.Change(Timeout.Infinite, Timeout.Infinite);
                     }
                     break;
                 case "NeedAction":
@@ -205,7 +205,7 @@ namespace RobotDiskRecovery.ViewModels
                     }
                     else
                     {
-                        _blinkTimer.Change(-1, -1);
+                        _blinkTimer.Change(Timeout.Infinite, Timeout.Infinite);
                         // When prompting ends the blink stops at full opacity, not part way
                         // through a fade.
                         BlinkOpacity = 1.0;
