@@ -330,13 +330,13 @@ namespace RobotDiskRecovery
                                             var m = rx.Match(nodeNav.Value);
                                             if(m.Success)
                                             {
-                                                FileVersionInfo installMgrVersion = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
+                                                FileVersionInfo appVersion = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
                                                 int backupProductMajor = int.Parse(m.Groups[1].Value);
                                                 int backupProductMinor = int.Parse(m.Groups[2].Value);
                                                 // A backup made with a newer product version than
                                                 // this tool's file version is refused; e.g.
                                                 // RobotWare_6.3 against tool 6.2 sets AppTooOld.
-                                                if(backupProductMajor > installMgrVersion.FileMajorPart || (backupProductMajor == installMgrVersion.FileMajorPart && backupProductMinor > installMgrVersion.FileMinorPart))
+                                                if(backupProductMajor > appVersion.FileMajorPart || (backupProductMajor == appVersion.FileMajorPart && backupProductMinor > appVersion.FileMinorPart))
                                                 {
                                                     appTooOld = true;
                                                 }
